@@ -1,6 +1,4 @@
 using CRUMBWPF.Hints;
-using ICSharpCode.AvalonEdit;
-using ICSharpCode.AvalonEdit.Rendering;
 using Microsoft.Win32;
 using Steamworks;
 using SWF = System.Windows.Forms;

@@ -1,8 +1,23 @@
-using CRUMBUI;
 using System.Windows;
 using System.Windows.Controls;
 namespace CRUMBWPF.Controls
 {
+	/// <summary>
+	/// Interaction logic for BreadboardTool.xaml
+	/// </summary>
+	public partial class BreadboardTool : UserControl
+	{
+		public BreadboardTool()
+		{
+			InitializeComponent();
+		}
+
+		private void CreateButton_Click(object sender, RoutedEventArgs e)
+		{
+			CRUMB_IPC.SendData(MessageCode.CREATE, "Breadboard", "");
+		}
+	}
+
 	/// <summary>
 	/// Interaction logic for PowerRailTool.xaml
 	/// </summary>
