@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.IO.Pipes;
 using System.Text;
@@ -78,7 +79,8 @@ public class CRUMB_IPC
 
     /// <summary>
     /// Reads one byte per call and calls itself again. A buffer left over when the pipe reports a
-    /// complete message is deserialised as one IPCData on the next call.
+    /// complete message is deserialised as one IPCData on the next call; one that is not an
+    /// IPCData document is dropped, so reading goes on with the next message.
     /// </summary>
     public async Task StartReadingAsync(NamedPipeServerStream pipe)
     {
@@ -94,9 +96,16 @@ public class CRUMB_IPC
         // The empty check skips deserialising before any byte has arrived.
         if (pipe.IsMessageComplete && !String.IsNullOrEmpty(dataBuilder.ToString()))
         {
-            readData = (IPCData)serializer.Deserialize(new StringReader(dataBuilder.ToString()));
+            try
+            {
+                readData = (IPCData)serializer.Deserialize(new StringReader(dataBuilder.ToString()));
 
-            TranslateMessage(readData);
+                TranslateMessage(readData);
+            }
+            catch (InvalidOperationException)
+            {
+                // XmlSerializer reports malformed XML this way.
+            }
             dataBuilder.Clear();
         }
 
@@ -105,11 +114,25 @@ public class CRUMB_IPC
 
         await pipe.ReadAsync(readBuffer, 0, bufferSize).ContinueWith(async t =>
            {
+               if (t.IsFaulted || t.Result == 0)
+               {
+                   // The engine closed its ends or the read failed: the part of a message read so
+                   // far is dropped, and both pipes wait for the engine to connect again, which
+                   // the IsConnected poll then picks up.
+                   dataBuilder.Clear();
+                   utf8Decoder.Reset();
+                   pipeOut.Disconnect();
+                   pipe.Disconnect();
+                   var pOut = pipeOut.WaitForConnectionAsync();
+                   var pIn = pipe.WaitForConnectionAsync();
+                   await StartReadingAsync(pipe);
+                   return;
+               }
                // One byte can finish a 4-byte UTF-8 sequence, which yields a surrogate pair, so at
                // most 2 chars come out.
                char[] chars = new char[2];
                // Returns 0 for bytes that only start or continue a sequence.
-               int charCount = utf8Decoder.GetChars(readBuffer, 0, bufferSize, chars, 0);
+               int charCount = utf8Decoder.GetChars(readBuffer, 0, t.Result, chars, 0);
                dataBuilder.Append(chars, 0, charCount);
                await StartReadingAsync(pipe);
 
@@ -131,8 +154,8 @@ public class CRUMB_IPC
 
     public static void SendData(MessageCode code, string str = "", string var = "")
     {
-        if(inst == null || inst.pipeIn == null) { return; }
-        if (!inst.pipeIn.IsConnected)
+        if(inst == null || inst.pipeOut == null) { return; }
+        if (!inst.pipeOut.IsConnected)
         {
             return;
         }
@@ -189,8 +212,8 @@ public class CRUMB_IPC
                     // Expects at least four comma-separated fields: three numbers and a flag where
                     // only "1" means true.
                     var splitString = data.stringMsg.Split(',');
-                    MainWindow.OpenSimSettings(double.Parse(splitString[0]), double.Parse(splitString[1]),
-                        double.Parse(splitString[2]), splitString[3] == "1" ? true : false);
+                    MainWindow.OpenSimSettings(double.Parse(splitString[0], CultureInfo.InvariantCulture), double.Parse(splitString[1], CultureInfo.InvariantCulture),
+                        double.Parse(splitString[2], CultureInfo.InvariantCulture), splitString[3] == "1" ? true : false);
                 }));
 
                 break;

@@ -50,8 +50,8 @@ namespace CRUMBWPF
 
             var hwnd = new System.Windows.Interop.WindowInteropHelper(this);
             // -16 is GWL_STYLE, so this replaces the whole style value rather than adding bits to
-            // it.
-            SetWindowLong(hwnd.Handle, -16, dwStyle);
+            // it. The window is not shown yet, so EnsureHandle creates its handle.
+            SetWindowLong(hwnd.EnsureHandle(), -16, dwStyle);
         }
 
         private IntPtr SourceHook(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)

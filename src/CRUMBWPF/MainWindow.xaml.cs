@@ -534,7 +534,8 @@ namespace CRUMBWPF
                 }
                 recents.Insert(0, sfd.FileName);
 
-                File.WriteAllLines(logPath, recents.ToArray());
+                // Capacity does not limit the list, so only the first 15 are written.
+                File.WriteAllLines(logPath, recents.Take(15).ToArray());
             }
         }
 
@@ -902,7 +903,7 @@ namespace CRUMBWPF
             mon.Show();
             // Anchored to the window's bottom-right corner, then moved in by the fixed offsets so
             // the monitor sits above the status row.
-            var st = this.PointToScreen(new System.Windows.Point(this.Width, this.Height));
+            var st = this.PointToScreen(new System.Windows.Point(this.ActualWidth, this.ActualHeight));
             mon.Left = st.X / ScreenFactor - 14 - mon.Width;
             mon.Top = st.Y / ScreenFactor - 14 - 14 - 13 - mon.Height;
         }

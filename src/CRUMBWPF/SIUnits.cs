@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Controls;
 
 namespace CRUMBApp
@@ -53,7 +54,7 @@ namespace CRUMBApp
             {
                 unit--;
             }
-            input.Text = (farads * unitDivisors[unit]).ToString();
+            input.Text = (farads * unitDivisors[unit]).ToString(CultureInfo.InvariantCulture);
             unitCombo.SelectedIndex = unit;
         }
     }

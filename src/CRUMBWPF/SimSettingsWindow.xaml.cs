@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -18,16 +19,16 @@ namespace CRUMBWPF
         {
             InitializeComponent();
             borderOK = FrequencyInput.BorderBrush;
-            FrequencyInput.Text = f.ToString();
-            TimeScaleInput.Text = tS.ToString();
-            ResistanceInput.Text = r.ToString();
+            FrequencyInput.Text = f.ToString(CultureInfo.InvariantCulture);
+            TimeScaleInput.Text = tS.ToString(CultureInfo.InvariantCulture);
+            ResistanceInput.Text = r.ToString(CultureInfo.InvariantCulture);
             AutoCheck.IsChecked = at;
         }
 
         private void Input_TextChanged(object sender, TextChangedEventArgs e)
         {
             TextBox input = (TextBox)sender;
-            input.BorderBrush = double.TryParse(input.Text, out _) ? borderOK : Brushes.Red;
+            input.BorderBrush = double.TryParse(input.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out _) ? borderOK : Brushes.Red;
         }
 
         /// <summary>
@@ -36,10 +37,11 @@ namespace CRUMBWPF
         /// </summary>
         private void ApplyButton_Click(object sender, RoutedEventArgs e)
         {
-            if (!double.TryParse(FrequencyInput.Text, out double f) || !double.TryParse(TimeScaleInput.Text, out double tS)
-                || !double.TryParse(ResistanceInput.Text, out double r)) { return; }
+            if (!double.TryParse(FrequencyInput.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double f)
+                || !double.TryParse(TimeScaleInput.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double tS)
+                || !double.TryParse(ResistanceInput.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double r)) { return; }
 
-            CRUMB_IPC.SendData(MessageCode.REQUESTSETTINGS, f + "," + tS + "," + r + "," + (AutoCheck.IsChecked == true ? "1" : "0"));
+            CRUMB_IPC.SendData(MessageCode.REQUESTSETTINGS, string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", f, tS, r, AutoCheck.IsChecked == true ? "1" : "0"));
             Close();
         }
 

@@ -354,9 +354,9 @@ namespace CRUMBWPF
             if (recentFiles.Contains(openedFile))
                 recentFiles.Remove(openedFile);
             recentFiles.Insert(0, openedFile);
-            // The whole list is rewritten on every open, most recent first. That is the order
+            // The whole list is rewritten on every open, most recent first, at most the 15 that
             // LoadRecentFiles shows.
-            File.WriteAllLines(Path.Combine(GetFolderPath(SpecialFolder.ApplicationData), "recent.log"), recentFiles.ToArray());
+            File.WriteAllLines(Path.Combine(GetFolderPath(SpecialFolder.ApplicationData), "recent.log"), recentFiles.Take(15).ToArray());
         }
 
         private void BrowseButton_Click(object sender, RoutedEventArgs e)

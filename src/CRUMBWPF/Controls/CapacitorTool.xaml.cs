@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -41,7 +42,7 @@ namespace CRUMBWPF.Controls
         // The expected format is "<farads>,<type>", as built by UpdateCapacitor. Fewer than two
         // parts throw.
         var comp = dataString.Split(',');
-        farads = Double.Parse(comp[0]);
+        farads = Double.Parse(comp[0], CultureInfo.InvariantCulture);
         type = int.Parse(comp[1]);
       }
 
@@ -60,7 +61,7 @@ namespace CRUMBWPF.Controls
         Task.Factory.StartNew(() =>
         {
           System.Threading.Thread.Sleep(150);
-          CRUMB_IPC.SendData(MessageCode.CREATE, "Capacitor", farads.ToString() + "," + type.ToString());
+          CRUMB_IPC.SendData(MessageCode.CREATE, "Capacitor", farads.ToString(CultureInfo.InvariantCulture) + "," + type.ToString());
         });
       }
       else
@@ -81,7 +82,7 @@ namespace CRUMBWPF.Controls
     // Update the Capacitor parameters
     private void UpdateCapacitor()
     {
-      CRUMB_IPC.SendData(MessageCode.PROPERTIES, "Capacitor", farads.ToString() + "," + type.ToString());
+      CRUMB_IPC.SendData(MessageCode.PROPERTIES, "Capacitor", farads.ToString(CultureInfo.InvariantCulture) + "," + type.ToString());
     }
 
     private void TypeCombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -102,7 +103,7 @@ namespace CRUMBWPF.Controls
       }
 
       double testFarads = 0;
-      bool success = double.TryParse(FaradInput.Text.Replace(',', '.'), out testFarads);
+      bool success = double.TryParse(FaradInput.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out testFarads);
       if (success)
       {
         FaradInput.BorderBrush = borderOK;
@@ -128,7 +129,7 @@ namespace CRUMBWPF.Controls
       // A unit change needs the same parse and conversion, because farads depends on both the text
       // and the unit index.
       double testFarads = 0;
-      bool success = double.TryParse(FaradInput.Text.Replace(',', '.'), out testFarads);
+      bool success = double.TryParse(FaradInput.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out testFarads);
       if (success)
       {
         FaradInput.BorderBrush = borderOK;

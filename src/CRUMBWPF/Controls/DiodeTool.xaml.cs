@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
@@ -25,8 +26,8 @@ namespace CRUMBWPF.Controls
             InitializeComponent();
             zener = isZener;
             // dataString is the voltage alone, the form UpdateDiode sends.
-            voltage = !zener || string.IsNullOrEmpty(dataString) ? 5.1 : double.Parse(dataString);
-            VoltageInput.Text = voltage.ToString();
+            voltage = !zener || string.IsNullOrEmpty(dataString) ? 5.1 : double.Parse(dataString, CultureInfo.InvariantCulture);
+            VoltageInput.Text = voltage.ToString(CultureInfo.InvariantCulture);
             lockUpdate = false;
             borderOK = VoltageInput.BorderBrush;
 
@@ -43,7 +44,7 @@ namespace CRUMBWPF.Controls
 
         private string PartName { get { return zener ? "Zener" : "Diode"; } }
 
-        private string Data { get { return zener ? voltage.ToString() : ""; } }
+        private string Data { get { return zener ? voltage.ToString(CultureInfo.InvariantCulture) : ""; } }
 
         private void VoltageInput_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
@@ -54,7 +55,7 @@ namespace CRUMBWPF.Controls
         private void VoltageInput_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (lockUpdate) { return; }
-            if (double.TryParse(VoltageInput.Text.Replace(',', '.'), out double value))
+            if (double.TryParse(VoltageInput.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double value))
             {
                 VoltageInput.BorderBrush = borderOK;
                 // Zero or negative voltage is stored as 0.1.

@@ -75,6 +75,7 @@ namespace CRUMBWPF.Controls
       int resSize = (int)sr.Stream.Length;
       byte[] loadData = new byte[resSize];
       sr.Stream.Read(loadData, 0, resSize);
+      sr.Stream.Dispose();
 
       // CreateNew throws if a map named "ExampleData" still exists, for example after a second
       // click within 150 ms.

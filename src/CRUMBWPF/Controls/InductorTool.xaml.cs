@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
@@ -24,7 +25,7 @@ namespace CRUMBWPF.Controls
             lockUpdate = true;
             InitializeComponent();
             // dataString is the henries alone, the form UpdateInductor sends.
-            henries = string.IsNullOrEmpty(dataString) ? 0.001 : double.Parse(dataString);
+            henries = string.IsNullOrEmpty(dataString) ? 0.001 : double.Parse(dataString, CultureInfo.InvariantCulture);
 
             // The henry combo lists the same prefixes as the farad one, so the farad conversion
             // serves both.
@@ -58,7 +59,7 @@ namespace CRUMBWPF.Controls
         private void ReadInput()
         {
             if (lockUpdate) { return; }
-            if (double.TryParse(HenryInput.Text.Replace(',', '.'), out double value))
+            if (double.TryParse(HenryInput.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double value))
             {
                 HenryInput.BorderBrush = borderOK;
                 // A zero or negative entry becomes 0.01 in the selected unit.
@@ -74,12 +75,12 @@ namespace CRUMBWPF.Controls
 
         private void UpdateInductor()
         {
-            CRUMB_IPC.SendData(MessageCode.PROPERTIES, "Inductor", henries.ToString());
+            CRUMB_IPC.SendData(MessageCode.PROPERTIES, "Inductor", henries.ToString(CultureInfo.InvariantCulture));
         }
 
         private void CreateButton_Click(object sender, RoutedEventArgs e)
         {
-            CRUMB_IPC.SendData(MessageCode.CREATE, "Inductor", henries.ToString());
+            CRUMB_IPC.SendData(MessageCode.CREATE, "Inductor", henries.ToString(CultureInfo.InvariantCulture));
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
@@ -29,9 +30,9 @@ namespace CRUMBWPF.Controls
             {
                 // Only the first comma-separated field is read.
                 string[] data = dataString.Split(',');
-                ohms = double.Parse(data[0]);
+                ohms = double.Parse(data[0], CultureInfo.InvariantCulture);
             }
-            OhmsInput.Text = ohms.ToString();
+            OhmsInput.Text = ohms.ToString(CultureInfo.InvariantCulture);
             lockUpdate = false;
             borderOK = OhmsInput.BorderBrush;
 
@@ -43,12 +44,12 @@ namespace CRUMBWPF.Controls
 
         private void CreateButton_Click(object sender, RoutedEventArgs e)
         {
-            CRUMB_IPC.SendData(MessageCode.CREATE, "Pot", ohms.ToString());
+            CRUMB_IPC.SendData(MessageCode.CREATE, "Pot", ohms.ToString(CultureInfo.InvariantCulture));
         }
 
         private void UpdatePotentiometer()
         {
-            CRUMB_IPC.SendData(MessageCode.PROPERTIES, "Pot", ohms.ToString());
+            CRUMB_IPC.SendData(MessageCode.PROPERTIES, "Pot", ohms.ToString(CultureInfo.InvariantCulture));
         }
 
         private void OhmsInput_PreviewTextInput(object sender, TextCompositionEventArgs e)
@@ -63,7 +64,7 @@ namespace CRUMBWPF.Controls
         {
             if (lockUpdate) { return; }
             double tmpohms;
-            if (double.TryParse(OhmsInput.Text.Replace(',', '.'), out tmpohms))
+            if (double.TryParse(OhmsInput.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out tmpohms))
             {
                 OhmsInput.BorderBrush = borderOK;
                 // Anything at or below 10 is stored as 10, e.g. 3 becomes 10, while the box keeps

@@ -27,10 +27,13 @@ namespace CRUMBWPF.Controls
 
             // The whole save file is deserialized only to get its preview image. FileMode.Open
             // throws if the file is gone.
-            FileStream f = new FileStream(name, FileMode.Open);
+            // The using block closes the file even when it does not read as SaveData.
             XmlSerializer s = new XmlSerializer(typeof(SaveData));
-            SaveData data = (SaveData)s.Deserialize(f);
-            f.Dispose();
+            SaveData data;
+            using (FileStream f = new FileStream(name, FileMode.Open))
+            {
+                data = (SaveData)s.Deserialize(f);
+            }
 
             PreviewImage.ImageSource = ImageFromBuffer(data.imageData);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows;
@@ -39,11 +40,11 @@ namespace CRUMBWPF.Controls
                 // dataString is "ohms,maxPower", the same form UpdateResistor sends. Both fields
                 // are required.
                 string[] data = dataString.Split(',');
-                ohms = double.Parse(data[0]);
-                maxPower = double.Parse(data[1]);
+                ohms = double.Parse(data[0], CultureInfo.InvariantCulture);
+                maxPower = double.Parse(data[1], CultureInfo.InvariantCulture);
             }
-            OhmsInput.Text = ohms.ToString();
-            MaxPowerInput.Text = maxPower.ToString();
+            OhmsInput.Text = ohms.ToString(CultureInfo.InvariantCulture);
+            MaxPowerInput.Text = maxPower.ToString(CultureInfo.InvariantCulture);
             lockUpdate = false;
             borderOK = OhmsInput.BorderBrush;
 
@@ -55,7 +56,7 @@ namespace CRUMBWPF.Controls
                 Task.Factory.StartNew(() =>
                 {
                     System.Threading.Thread.Sleep(150);
-                    CRUMB_IPC.SendData(MessageCode.CREATE, "Resistor", ohms.ToString() + "," + maxPower.ToString());
+                    CRUMB_IPC.SendData(MessageCode.CREATE, "Resistor", ohms.ToString(CultureInfo.InvariantCulture) + "," + maxPower.ToString(CultureInfo.InvariantCulture));
                 });
             }
             else
@@ -85,7 +86,7 @@ namespace CRUMBWPF.Controls
             {
                 if (lockUpdate) { return; }
                 lockUpdate = true;
-                OhmsInput.Text = ohms.ToString();
+                OhmsInput.Text = ohms.ToString(CultureInfo.InvariantCulture);
                 lockUpdate = false;
             }
         }
@@ -119,7 +120,7 @@ namespace CRUMBWPF.Controls
         private void UpdateBandColours()
         {
             if (bands == null) { return; }
-            string[] split = ohms.ToString().Split('.');
+            string[] split = ohms.ToString(CultureInfo.InvariantCulture).Split('.');
             int intlen = split[0].Length;     
             int declen = 0;
             char[] dec = new char[0];
@@ -167,7 +168,7 @@ namespace CRUMBWPF.Controls
         private void OhmsInput_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (lockUpdate) { return; }
-            if (double.TryParse(OhmsInput.Text.Replace(',', '.'), out double tmpOhms))
+            if (double.TryParse(OhmsInput.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double tmpOhms))
             {
                 OhmsInput.BorderBrush = borderOK;
                 // Math.Abs and the 0.01 floor keep ohms positive: 0 becomes 0.01.
@@ -185,7 +186,7 @@ namespace CRUMBWPF.Controls
         private void MaxPowerInput_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (lockUpdate) { return; }
-            if (double.TryParse(MaxPowerInput.Text.Replace(',', '.'), out double tmppow))
+            if (double.TryParse(MaxPowerInput.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double tmppow))
             {
                 MaxPowerInput.BorderBrush = borderOK;
                 // Zero or negative power is stored as 0.01.
@@ -200,7 +201,7 @@ namespace CRUMBWPF.Controls
 
         private void UpdateResistor()
         {
-            CRUMB_IPC.SendData(MessageCode.PROPERTIES, "Resistor", ohms.ToString() + "," + maxPower.ToString());
+            CRUMB_IPC.SendData(MessageCode.PROPERTIES, "Resistor", ohms.ToString(CultureInfo.InvariantCulture) + "," + maxPower.ToString(CultureInfo.InvariantCulture));
         }
     }
 }

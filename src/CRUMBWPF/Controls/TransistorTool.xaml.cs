@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -33,10 +34,10 @@ namespace CRUMBWPF.Controls
             {
                 // Expects "beta,type", the same form that UpdateTransistor sends, e.g. "100,0".
                 string[] sp = dataString.Split(',');
-                beta = double.Parse(sp[0]);
+                beta = double.Parse(sp[0], CultureInfo.InvariantCulture);
                 type = int.Parse(sp[1]);
             }
-            BetaInput.Text = beta.ToString();
+            BetaInput.Text = beta.ToString(CultureInfo.InvariantCulture);
             TypeCombo.SelectedIndex = type;
             lockUpdate = false;
             // This is read after setup so that a valid entry can restore the normal border after
@@ -61,7 +62,7 @@ namespace CRUMBWPF.Controls
             if (lockUpdate)
                 return;
             // A comma is read as a decimal dot, so "2,5" parses as 2.5.
-            if (double.TryParse(BetaInput.Text.Replace(',', '.'), out double val))
+            if (double.TryParse(BetaInput.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double val))
             {
                 BetaInput.BorderBrush = borderOK;
                 // Gain is never sent below 1. For example, 0.5 sends 1 while the box still shows
@@ -87,11 +88,11 @@ namespace CRUMBWPF.Controls
 
         void UpdateTransistor()
         {
-            CRUMB_IPC.SendData(MessageCode.PROPERTIES, "Transistor", beta.ToString() + ',' + type.ToString());
+            CRUMB_IPC.SendData(MessageCode.PROPERTIES, "Transistor", beta.ToString(CultureInfo.InvariantCulture) + ',' + type.ToString());
         }
         private void CreateButton_Click(object sender, RoutedEventArgs e)
         {
-            CRUMB_IPC.SendData(MessageCode.CREATE, "Transistor", beta.ToString() + ',' + type.ToString());
+            CRUMB_IPC.SendData(MessageCode.CREATE, "Transistor", beta.ToString(CultureInfo.InvariantCulture) + ',' + type.ToString());
         }
     }
 }
