@@ -15,7 +15,7 @@ namespace CRUMB.Tests
         [Fact]
         public void EveryListedExampleIsAResourceThatReadsAsSaveData()
         {
-            string dialog = File.ReadAllText(Repo.File("src/CRUMBWPF/opendesigndialog.xaml.cs"));
+            string dialog = File.ReadAllText(Repo.File("src/CRUMBWPF/OpenDesignDialog.xaml.cs"));
             string[] listed = Regex.Matches(dialog, "new ExampleControl\\(\"([^\"]+)\"").Select(m => m.Groups[1].Value).ToArray();
             Assert.Equal(14, listed.Length);
 
