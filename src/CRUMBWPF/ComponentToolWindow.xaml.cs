@@ -552,7 +552,7 @@ namespace CRUMBWPF
                     handled = true;
                     break;
             }
-            return (IntPtr)0;
+            return IntPtr.Zero;
         }
 
         private static void WmGetMinMaxInfo(IntPtr hwnd, IntPtr lParam)

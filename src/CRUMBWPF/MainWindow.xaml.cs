@@ -62,7 +62,7 @@ namespace CRUMBWPF
                     handled = true;
                     break;
             }
-            return (IntPtr)0;
+            return IntPtr.Zero;
         }
 
 

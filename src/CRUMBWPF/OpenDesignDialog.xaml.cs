@@ -175,7 +175,7 @@ namespace CRUMBWPF
 
             // Zero is the result Windows expects once WM_GETMINMAXINFO has been processed. Every
             // other message leaves handled false, so WPF still processes it.
-            return (IntPtr)0;
+            return IntPtr.Zero;
         }
 
         static void WmGetMinMaxInfo(IntPtr hwnd, IntPtr lParam)
@@ -381,11 +381,11 @@ namespace CRUMBWPF
         /// <param name="fileName">The Path the file</param>
         public void OpenDesign(string fileName) 
         {
-            // msgCode 2 carries the path in stringMsg. Title, current file and recent list are
+            // OPENFILE carries the path in stringMsg. Title, current file and recent list are
             // updated only after the message is sent.
             CRUMB_IPC.SendData(new CRUMB_IPC.IPCData()
             {
-                msgCode = 2,
+                msgCode = (int)MessageCode.OPENFILE,
                 stringMsg = fileName,
             });
             CRUMB_IPC.SetTitleText(Path.GetFileNameWithoutExtension(fileName));
@@ -395,11 +395,11 @@ namespace CRUMBWPF
 
         private void NewButton_Click(object sender, RoutedEventArgs e)
         {
-            // msgCode 0 carries no path. The new design starts dirty and with an empty current
+            // NEWDESIGN carries no path. The new design starts dirty and with an empty current
             // file.
             CRUMB_IPC.SendData(new CRUMB_IPC.IPCData()
             {
-                msgCode = 0,
+                msgCode = (int)MessageCode.NEWDESIGN,
             });
             CRUMB_IPC.SetTitleText("New Design");
             CRUMB_IPC.SetDirty(true);

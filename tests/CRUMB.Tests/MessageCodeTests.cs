@@ -5,8 +5,8 @@ namespace CRUMB.Tests
 {
     public class MessageCodeTests
     {
-        // OpenDesignDialog sends bare numbers for these two requests; MainWindow and the engine
-        // send and read them by name.
+        // The engine reads these two requests from OpenDesignDialog by these numbers, so the
+        // names must keep them.
         [Fact]
         public void OpenDesignDialogNumbersAreNewDesignAndOpenFile()
         {
