@@ -61,12 +61,12 @@ public class CRUMB_IPC
     {
         pipeOut = new NamedPipeServerStream("CRUMB");
         // The connection waits are not awaited; StartReadingAsync polls IsConnected instead.
-        var pIn = pipeOut.WaitForConnectionAsync();
+        pipeOut.WaitForConnectionAsync();
 
         // Message mode lets IsMessageComplete mark where each XML document ends, and the
         // asynchronous option backs ReadAsync.
         pipeIn = new NamedPipeServerStream("CRUMBIN",PipeDirection.InOut, 1, PipeTransmissionMode.Message,PipeOptions.Asynchronous);
-        var pOut = pipeIn.WaitForConnectionAsync();
+        pipeIn.WaitForConnectionAsync();
 
         reader = new StreamReader(pipeIn);
         writer = new StreamWriter(pipeOut);
@@ -123,8 +123,8 @@ public class CRUMB_IPC
                    utf8Decoder.Reset();
                    pipeOut.Disconnect();
                    pipe.Disconnect();
-                   var pOut = pipeOut.WaitForConnectionAsync();
-                   var pIn = pipe.WaitForConnectionAsync();
+                   _ = pipeOut.WaitForConnectionAsync();
+                   _ = pipe.WaitForConnectionAsync();
                    await StartReadingAsync(pipe);
                    return;
                }
@@ -213,7 +213,7 @@ public class CRUMB_IPC
                     // only "1" means true.
                     var splitString = data.stringMsg.Split(',');
                     MainWindow.OpenSimSettings(double.Parse(splitString[0], CultureInfo.InvariantCulture), double.Parse(splitString[1], CultureInfo.InvariantCulture),
-                        double.Parse(splitString[2], CultureInfo.InvariantCulture), splitString[3] == "1" ? true : false);
+                        double.Parse(splitString[2], CultureInfo.InvariantCulture), splitString[3] == "1");
                 }));
 
                 break;

@@ -436,7 +436,7 @@ namespace CRUMBWPF
             if (!welcome)
                 return;
 
-            ViewportHint hint = new ViewportHint();
+            new ViewportHint();
         }
     }
 }

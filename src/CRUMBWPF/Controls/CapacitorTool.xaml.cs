@@ -109,7 +109,7 @@ namespace CRUMBWPF.Controls
         FaradInput.BorderBrush = borderOK;
         // A zero or negative entry becomes 0.01 in the selected unit.
         testFarads = testFarads <= 0 ? 0.01 : testFarads;
-        double sigValue = SIUnits.SignificantDigits(testFarads, 2, (float)0.01);
+        double sigValue = SIUnits.SignificantDigits(testFarads, 2, 0.01f);
         farads = SIUnits.FaradConversion(sigValue, FaradUnitCombo.SelectedIndex);
         this.UpdateCapacitor();
       }
@@ -134,7 +134,7 @@ namespace CRUMBWPF.Controls
       {
         FaradInput.BorderBrush = borderOK;
         testFarads = testFarads <= 0 ? 0.01 : testFarads;
-        double sigValue = SIUnits.SignificantDigits(testFarads, 2, (float)0.01);
+        double sigValue = SIUnits.SignificantDigits(testFarads, 2, 0.01f);
         farads = SIUnits.FaradConversion(sigValue, FaradUnitCombo.SelectedIndex);
         this.UpdateCapacitor();
       }
