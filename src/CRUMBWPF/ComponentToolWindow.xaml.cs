@@ -319,14 +319,14 @@ namespace CRUMBWPF
             // Two dataString forms are accepted: "ref,N", for example "ref,3" gives ICTool(3,
             // true, null), or a bare "N". Null or non-numeric input throws here, unlike the other
             // loaders.
-            string[] Data = dataString.Split(',');
-            if (Data[0] == "ref")
+            string[] data = dataString.Split(',');
+            if (data[0] == "ref")
             {
-                MainContent.Children.Add(new ICTool(int.Parse(Data[1]), true, null));
+                MainContent.Children.Add(new ICTool(int.Parse(data[1]), true, null));
             }
             else
             {
-                MainContent.Children.Add(new ICTool(int.Parse(Data[0]), false, null));
+                MainContent.Children.Add(new ICTool(int.Parse(data[0]), false, null));
             }
         }
 

@@ -123,12 +123,12 @@ namespace CRUMBWPF.Controls
             string[] split = ohms.ToString(CultureInfo.InvariantCulture).Split('.');
             int intlen = split[0].Length;     
             int declen = 0;
-            char[] dec = new char[0];
-            char[] intt = split[0].ToCharArray();
+            char[] decDigits = new char[0];
+            char[] intDigits = split[0].ToCharArray();
             if(split.Length == 2)
             {
                 declen = split[1].Length;
-                dec = split[1].ToCharArray();
+                decDigits = split[1].ToCharArray();
             } else
             {
                 declen = 0;
@@ -136,15 +136,15 @@ namespace CRUMBWPF.Controls
 
             if (declen == 2)
             {
-                bands[0].Fill = bandColors[int.Parse(dec[0].ToString())];
-                bands[1].Fill = bandColors[int.Parse(dec[1].ToString())];
+                bands[0].Fill = bandColors[int.Parse(decDigits[0].ToString())];
+                bands[1].Fill = bandColors[int.Parse(decDigits[1].ToString())];
                 bands[2].Fill = bandColors[11];                             //Gold
                 return;
             }
             if (declen == 1)
             {
-                bands[0].Fill = bandColors[int.Parse(intt[0].ToString())];
-                bands[1].Fill = bandColors[int.Parse(dec[0].ToString())];
+                bands[0].Fill = bandColors[int.Parse(intDigits[0].ToString())];
+                bands[1].Fill = bandColors[int.Parse(decDigits[0].ToString())];
                 bands[2].Fill = bandColors[10];                            //Silver
                 return;
             }
@@ -153,13 +153,13 @@ namespace CRUMBWPF.Controls
                 if(intlen == 1)
                 {
                     bands[0].Fill = bandColors[0];                          //Black
-                    bands[1].Fill = bandColors[int.Parse(intt[0].ToString())]; 
+                    bands[1].Fill = bandColors[int.Parse(intDigits[0].ToString())]; 
                     bands[2].Fill = bandColors[0];                          //Black
                     return;
                 }
 
-                bands[0].Fill = bandColors[int.Parse(intt[0].ToString())];
-                bands[1].Fill = bandColors[int.Parse(intt[1].ToString())];
+                bands[0].Fill = bandColors[int.Parse(intDigits[0].ToString())];
+                bands[1].Fill = bandColors[int.Parse(intDigits[1].ToString())];
                 bands[2].Fill = bandColors[intlen-2];
                 return;
             }
